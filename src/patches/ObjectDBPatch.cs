@@ -1,0 +1,28 @@
+using HarmonyLib;
+
+namespace TameableNeck.Patches;
+
+[HarmonyPatch]
+public class ObjectDBPatch
+{
+
+    [HarmonyPostfix]
+    [HarmonyPatch(typeof(ObjectDB), nameof(ObjectDB.Awake))]
+    [HarmonyPriority(700)]
+    public static void Awake_Postfix(ObjectDB __instance)
+    {
+        Functions.RegisterPrefabsToObjectDB.Init();
+        Functions.RegisterRecipeToObjectDB.Init();
+        __instance.UpdateItemHashes();
+    }
+
+    [HarmonyPostfix]
+    [HarmonyPriority(700)]
+    [HarmonyPatch(typeof(ObjectDB), nameof(ObjectDB.CopyOtherDB))]
+    public static void CopyOtherDB_Postfix(ObjectDB __instance)
+    {
+        Functions.RegisterPrefabsToObjectDB.Init();
+        Functions.RegisterRecipeToObjectDB.Init();
+        __instance.UpdateItemHashes();
+    }
+}
