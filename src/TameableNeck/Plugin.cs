@@ -80,10 +80,13 @@ public class Plugin : BaseUnityPlugin
     #endregion
 
     #region Auto Config Reload
+    // Kept by the plugin: a watcher that only a local holds is garbage collected and stops reloading
+    FileSystemWatcher fileSystemWatcher;
+
     // Watch for file changes for auto reload
     void ConfigWatcher()
     {
-        FileSystemWatcher fileSystemWatcher = new FileSystemWatcher(BepInEx.Paths.ConfigPath, configFileName);
+        fileSystemWatcher = new FileSystemWatcher(BepInEx.Paths.ConfigPath, configFileName);
         fileSystemWatcher.Changed += new FileSystemEventHandler(OnConfigChanged);
         fileSystemWatcher.Created += new FileSystemEventHandler(OnConfigChanged);
         fileSystemWatcher.Renamed += new RenamedEventHandler(OnConfigChanged);
