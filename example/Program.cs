@@ -10,8 +10,9 @@ int level = args.Length > 1 ? int.Parse(args[1]) : 3;
 World.Start(configPath);
 
 GameObject neck = World.SpawnNeck(level, tamed: true);
-neck.GetComponent<Procreation>().Procreate();
-Console.WriteLine($"Egg quality: {ZNetScene.instance.GetPrefab("BTN_NeckEgg").GetComponent<ItemDrop>().m_itemData.m_quality}");
+neck.GetComponent<Procreation>().Procreate(); // pregnant
+neck.GetComponent<Procreation>().Procreate(); // lays an egg
+Console.WriteLine($"Egg quality: {GameObject.Find("BTN_NeckEgg(Clone)").GetComponent<ItemDrop>().m_itemData.m_quality}");
 
 ItemDrop.ItemData.SharedData boiledEgg = UnityEngine.Object.Instantiate(ZNetScene.instance.GetPrefab("BTN_NeckEgg_Boiled")).GetComponent<ItemDrop>().m_itemData.m_shared;
 

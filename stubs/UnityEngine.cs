@@ -79,11 +79,14 @@ namespace UnityEngine
 
     public class GameObject : Object
     {
+        private static readonly List<GameObject> _gameObjects = new();
         internal readonly List<Component> _components = new();
 
         public bool activeSelf { get; private set; } = true;
 
-        public GameObject(string name) { this.name = name; }
+        public GameObject(string name) { this.name = name; _gameObjects.Add(this); }
+
+        public static GameObject Find(string name) => _gameObjects.LastOrDefault(gameObject => gameObject && gameObject.activeSelf && gameObject.name == name);
 
         public void SetActive(bool value)
         {

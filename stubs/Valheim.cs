@@ -136,6 +136,7 @@ public class Procreation : MonoBehaviour
     public EffectList m_birthEffects = new(), m_loveEffects = new();
     public ZNetView m_nview;
     public Character m_character;
+    private bool _pregnant;
 
     public void Awake()
     {
@@ -147,6 +148,9 @@ public class Procreation : MonoBehaviour
     {
         if (!m_nview.IsValid() || !m_nview.IsOwner() || !m_character.IsTamed()) return;
         if (m_offspringPrefab == null) m_offspringPrefab = ZNetScene.instance.GetPrefab(m_offspring.name);
+        // One call makes it pregnant, the next lays the offspring
+        if (_pregnant) Instantiate(m_offspringPrefab);
+        _pregnant = !_pregnant;
     }
 }
 

@@ -190,15 +190,29 @@ public class JobTests
         Assert.Equal(trophy, World.Ragdoll(Creature(creature, level)).m_loot.Single().Key.name);
     }
 
-    [Theory]
-    [InlineData(true, 3)]
-    [InlineData(false, 1)]
-    public void ATamedNecksEggGetsItsLevel(bool tamed, int quality)
+    [Fact]
+    public void ATamedNecksEggGetsItsLevel()
+    {
+        Procreation high = World.SpawnNeck(3, tamed: true).GetComponent<Procreation>(), low = World.SpawnNeck(2, tamed: true).GetComponent<Procreation>();
+        // Each call makes a neck pregnant or lets it lay, and the two necks take turns
+        high.Procreate();
+        low.Procreate();
+        high.Procreate();
+        Assert.Equal(3, LaidEgg.m_itemData.m_quality);
+        low.Procreate();
+        Assert.Equal(2, LaidEgg.m_itemData.m_quality);
+    }
+
+    [Fact]
+    public void AWildNecksEggIsLeftAlone()
     {
         ItemDrop egg = ZNetScene.instance.GetPrefab("BTN_NeckEgg").GetComponent<ItemDrop>();
+        Procreation neck = World.SpawnNeck(3, tamed: true).GetComponent<Procreation>();
+        neck.Procreate();
+        neck.m_character.SetTamed(false);
         egg.m_itemData.m_quality = 1;
-        World.SpawnNeck(3, tamed).GetComponent<Procreation>().Procreate();
-        Assert.Equal(quality, egg.m_itemData.m_quality);
+        neck.Procreate();
+        Assert.Equal(1, egg.m_itemData.m_quality);
     }
 
     [Theory]
@@ -215,6 +229,8 @@ public class JobTests
     }
 
     #endregion
+
+    private static ItemDrop LaidEgg => GameObject.Find("BTN_NeckEgg(Clone)").GetComponent<ItemDrop>();
 
     private static ItemDrop BoiledEgg => ZNetScene.instance.GetPrefab("BTN_NeckEgg_Boiled").GetComponent<ItemDrop>();
 

@@ -7,7 +7,7 @@ namespace TameableNeck.Patches;
 
 [HarmonyPatch(typeof(Procreation), nameof(Procreation.Procreate))]
 public class ProcreationPatch {
-    public static void Postfix(Procreation __instance) {
+    public static void Prefix(Procreation __instance) {
         // Patch if prefab is not null
         if (__instance == null) return;
         if (__instance.m_character == null) return;
@@ -18,11 +18,11 @@ public class ProcreationPatch {
         // Patch only if valid and tamed
         if (!__instance.m_nview.IsValid() || !__instance.m_nview.IsOwner() || !__instance.m_character.IsTamed()) return;
 
-        // Paranoid patch if prefab name is a egg and if egg prefab is a neckegg
-        if (!__instance.m_offspring.name.ToLower().Contains("neckegg") ||
+        // Paranoid patch if prefab name is a egg and if egg prefab is a neckegg (the game finds the egg prefab on a first call, which lays no egg)
+        if (__instance.m_offspringPrefab == null || !__instance.m_offspring.name.ToLower().Contains("neckegg") ||
             !__instance.m_offspringPrefab.name.ToLower().Contains("neckegg")) return;
 
-        // Any character with the neck token will transfer their level to the prefab
+        // Any character with the neck token will transfer their level to the prefab before the game spawns the egg from it
         ItemDrop itemDrop = __instance.m_offspringPrefab.GetComponent<ItemDrop>();
         if (itemDrop != null) itemDrop.SetQuality(__instance.m_character.m_level);
     }
