@@ -126,8 +126,8 @@ public class Plugin : BaseUnityPlugin
         #endregion
 
         #region Config Entries Prebuild
-        // Prebuild common tokens
-        string grouptoken = Localization.instance.Localize("$btn_neckegg_boiled").Trim();
+        // Prebuild common tokens, the section name stays the same in every language
+        string grouptoken = "Boiled Neck Egg";
         #endregion
 
         #region Config Entries Build
