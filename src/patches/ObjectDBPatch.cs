@@ -8,7 +8,7 @@ public class ObjectDBPatch
 
     [HarmonyPostfix]
     [HarmonyPatch(typeof(ObjectDB), nameof(ObjectDB.Awake))]
-    [HarmonyPriority(700)]
+    [HarmonyPriority(Priority.VeryHigh)]
     public static void Awake_Postfix(ObjectDB __instance)
     {
         Functions.RegisterPrefabsToObjectDB.Init();
@@ -17,7 +17,7 @@ public class ObjectDBPatch
     }
 
     [HarmonyPostfix]
-    [HarmonyPriority(700)]
+    [HarmonyPriority(Priority.VeryHigh)]
     [HarmonyPatch(typeof(ObjectDB), nameof(ObjectDB.CopyOtherDB))]
     public static void CopyOtherDB_Postfix(ObjectDB __instance)
     {
