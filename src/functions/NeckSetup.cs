@@ -16,18 +16,18 @@ public static class NeckSetup {
         monsterAI.m_consumeSearchRange = 10f;
         monsterAI.m_consumeSearchInterval = 10f;
 
-        Tameable component = Plugin._neckPrefab.ApplyCopyOf<Tameable>(Plugin._sourcePrefab);
-        component.m_tamedEffect.m_effectPrefabs = new[] { new EffectList.EffectData { m_prefab = Functions.PrefabSetup._fxTamed, m_enabled = true, m_variant = -1 } };
-        component.m_sootheEffect.m_effectPrefabs = new[] { new EffectList.EffectData { m_prefab = Functions.PrefabSetup._vfxSoothed, m_enabled = true, m_variant = -1 } };
-        component.m_petEffect.m_effectPrefabs = new[] { new EffectList.EffectData { m_prefab = Functions.PrefabSetup._fxPet, m_enabled = true, m_variant = -1 } };
-        component.m_commandable = true;
-        Procreation component2 = Plugin._neckPrefab.ApplyCopyOf<Procreation>(Plugin._sourcePrefab);
-        component2.m_birthEffects.m_effectPrefabs = new[] { new EffectList.EffectData { m_prefab = Functions.PrefabSetup._sfxBirth, m_enabled = true, m_variant = -1 }, new EffectList.EffectData { m_prefab = Functions.PrefabSetup._vfxBirth, m_enabled = true, m_variant = -1 } };
-        component2.m_loveEffects.m_effectPrefabs = new[] { new EffectList.EffectData { m_prefab = Functions.PrefabSetup._sfxLove, m_enabled = true, m_variant = -1 }, new EffectList.EffectData { m_prefab = Functions.PrefabSetup._vfxLove, m_enabled = true, m_variant = -1 } };
+        Tameable tameable = Plugin._neckPrefab.ApplyCopyOf<Tameable>(Plugin._sourcePrefab);
+        tameable.m_tamedEffect.m_effectPrefabs = new[] { new EffectList.EffectData { m_prefab = Functions.PrefabSetup._fxTamed, m_enabled = true, m_variant = -1 } };
+        tameable.m_sootheEffect.m_effectPrefabs = new[] { new EffectList.EffectData { m_prefab = Functions.PrefabSetup._vfxSoothed, m_enabled = true, m_variant = -1 } };
+        tameable.m_petEffect.m_effectPrefabs = new[] { new EffectList.EffectData { m_prefab = Functions.PrefabSetup._fxPet, m_enabled = true, m_variant = -1 } };
+        tameable.m_commandable = true;
+        Procreation procreation = Plugin._neckPrefab.ApplyCopyOf<Procreation>(Plugin._sourcePrefab);
+        procreation.m_birthEffects.m_effectPrefabs = new[] { new EffectList.EffectData { m_prefab = Functions.PrefabSetup._sfxBirth, m_enabled = true, m_variant = -1 }, new EffectList.EffectData { m_prefab = Functions.PrefabSetup._vfxBirth, m_enabled = true, m_variant = -1 } };
+        procreation.m_loveEffects.m_effectPrefabs = new[] { new EffectList.EffectData { m_prefab = Functions.PrefabSetup._sfxLove, m_enabled = true, m_variant = -1 }, new EffectList.EffectData { m_prefab = Functions.PrefabSetup._vfxLove, m_enabled = true, m_variant = -1 } };
 
         #region Extremity, eggs are child of boars only, it needs the cast just fine, this may change if neck boars are registered
         // this makes the mob able to use points from egg instances
-        component2.m_offspring = PrefabSetup._neckEgg;
+        procreation.m_offspring = PrefabSetup._neckEgg;
         #endregion
     }
 }
