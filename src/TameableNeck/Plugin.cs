@@ -146,8 +146,7 @@ public class Plugin : BaseUnityPlugin
 
         #region Load Harmony Patches
         // Equivalent of Harmony.CreateAndPatchAll in the BaseUnityPlugin
-        System.Reflection.Assembly assembly = System.Reflection.Assembly.GetExecutingAssembly();
-        _harmony.PatchAll(assembly);
+        _harmony.PatchAll(System.Reflection.Assembly.GetExecutingAssembly());
         #endregion
 
         #region Config File Watcher for auto reload
